@@ -44,7 +44,7 @@ class Joint : MonoBehaviour, IPointerClickHandler, IPointerDownHandler, IPointer
     }
     private void Update() {
         if (pipeline != null) {
-            if (pipeline.currState == PipelineState.Move || pipeline.currState == PipelineState.Disable) {
+            if (pipeline.currState == PipelineState.CanMove || pipeline.currState == PipelineState.Disable) {
                 Vector3 pos = Input.mousePosition;
                 pos.z = Mathf.Abs(Camera.main.transform.position.z);
                 pos = Camera.main.ScreenToWorldPoint(pos);
@@ -74,7 +74,7 @@ class Joint : MonoBehaviour, IPointerClickHandler, IPointerDownHandler, IPointer
 
     private void RemoveMovingPipe() {
         if (pipeline != null) {
-            if (pipeline.currState == PipelineState.Move || pipeline.currState == PipelineState.Disable) {
+            if (pipeline.currState == PipelineState.CanMove || pipeline.currState == PipelineState.Disable) {
                 Destroy(pipeline.gameObject);
                 Destroy(gameObject);
             }

@@ -44,7 +44,7 @@ public class Monster : MonoBehaviour, IEnemy
     {
         switch (moveType)
         {
-            case MonsterMoveType.Horizontal:
+            case MonsterMoveType.Line:
                 time += Time.deltaTime;
                 var t = time / speedTimeScale;
                 // With looping on, the speed curve repeats every speedTimeScale seconds; without

@@ -59,9 +59,9 @@ public class Pipeline : MonoBehaviour
 
     private void Update()
     {
-        // Only a pipe still being laid (None, or Disable while blocked) follows the mouse;
-        // CanMove, Final, Collect and Discard stay put.
-        if (currState == PipelineState.None || currState == PipelineState.Disable)
+        // Only a pipe still being laid (CanMove, or Disable while blocked) follows the mouse;
+        // Final, Collect and Discard stay put.
+        if (currState == PipelineState.CanMove || currState == PipelineState.Disable)
         {
             Vector3 worldPos = Input.mousePosition;
             // ScreenToWorldPoint needs the distance from the camera in z; using the camera's
@@ -80,9 +80,9 @@ public class Pipeline : MonoBehaviour
             // up to 50.
             if (dis > Singlton<ResourceManager>.Instance.GetResource() / cost)
             {
-                // Only a None pipe is switched to Disable here; an already disabled pipe keeps its
+                // Only a CanMove pipe is switched to Disable here; an already disabled pipe keeps its
                 // sprite without being reset every frame.
-                if (currState == PipelineState.None)
+                if (currState == PipelineState.CanMove)
                 {
                     ChangePipeState(PipelineState.Disable);
                     Debug.Log("管道长度越界！！！");
@@ -129,7 +129,7 @@ public class Pipeline : MonoBehaviour
     private void OnTriggerEnter2D(Collider2D collision)
     {
         // Contacts are tracked only while the pipe is being laid; afterwards the sets are frozen.
-        if (currState != PipelineState.None && currState != PipelineState.Disable)
+        if (currState != PipelineState.CanMove && currState != PipelineState.Disable)
             return;
         // Joints sit at every segment end, so touching one never blocks a pipe.
         if(collision.gameObject.GetComponent<Joint>()!=null)
@@ -138,15 +138,15 @@ public class Pipeline : MonoBehaviour
         }
         else if(collision.gameObject.GetComponent<Resource>() != null)
         {
-            // Deposits are recorded only in None, so a deposit touched while disabled is not
+            // Deposits are recorded only in CanMove, so a deposit touched while disabled is not
             // counted.
-            if(currState == PipelineState.None)
+            if(currState == PipelineState.CanMove)
                 resources.Add(collision.gameObject.GetComponent<Resource>());
         }
         else
         {
             collisions.Add(collision);
-            if (currState == PipelineState.None)
+            if (currState == PipelineState.CanMove)
             {
                 ChangePipeState(PipelineState.Disable);
             }
@@ -155,7 +155,7 @@ public class Pipeline : MonoBehaviour
 
     private void OnTriggerExit2D(Collider2D collision)
     {
-        if (currState != PipelineState.None && currState != PipelineState.Disable)
+        if (currState != PipelineState.CanMove && currState != PipelineState.Disable)
             return;
 
         if (collision.gameObject.GetComponent<Joint>() != null)
@@ -225,9 +225,9 @@ public class Pipeline : MonoBehaviour
     /// </summary>
     public static void PutDown(Vector2 pos, Pipeline last)
     {
-        // Fuel is charged only when the previous pipe was still in None; a blocked (Disable) pipe
+        // Fuel is charged only when the previous pipe was still in CanMove; a blocked (Disable) pipe
         // is neither finalized nor charged, yet a new segment still spawns.
-        if (last != null && last.currState == PipelineState.None)
+        if (last != null && last.currState == PipelineState.CanMove)
         {
             last.ChangePipeState(PipelineState.Final);
             // Cost is length times both factors: distance 5, enlongFactor 1, cost 2 gives 10 fuel.

@@ -75,7 +75,7 @@ public class Resource : MonoBehaviour
     {
         var pipe = collision.GetComponent<Pipeline>();
         // Only pipes still being laid are linked; a finished pipe passing over does not attach.
-        if (pipe != null && pipe.currState == PipelineState.None)
+        if (pipe != null && pipe.currState == PipelineState.CanMove)
         {
             hitPipes.Add(pipe);
             pipe.startCollect += StartCollection;
@@ -85,7 +85,7 @@ public class Resource : MonoBehaviour
     private void OnTriggerExit2D(Collider2D collision)
     {
         var pipe = collision.GetComponent<Pipeline>();
-        if (pipe != null && pipe.currState == PipelineState.None)
+        if (pipe != null && pipe.currState == PipelineState.CanMove)
         {
             pipe.startCollect -= StartCollection;
             hitPipes.Remove(pipe);
