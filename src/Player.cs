@@ -29,5 +29,6 @@ public class Player : Singlton<Player>
 
     public void Dead()
     {
+        PlayerController.Instance.gameObject.SetActive(false);
     }
 }

@@ -78,9 +78,8 @@ public class RandomTimeEvent : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns a group whose minEnergy the resource meets. The comparison uses the resource itself,
-    /// so after the first match no later group replaces it, and the first eligible group in list
-    /// order is returned.
+    /// Returns the group whose minEnergy the resource meets most closely: the eligible group with the
+    /// highest minEnergy, the first of equals in list order.
     /// </summary>
     public RandomGroup GetRandomGroup()
     {
@@ -94,10 +93,10 @@ public class RandomTimeEvent : MonoBehaviour
                 continue;
             }
 
-            if (res < resultValue)
+            if (res - randomGroup.minEnergy < resultValue)
             {
                 result = randomGroup;
-                resultValue = res;
+                resultValue = res - randomGroup.minEnergy;
             }
         }
 

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class ResourceManager : Singlton<ResourceManager>
 {
     /// <summary>
-    /// Receives the size of every change, whether gained or spent, without a sign.
+    /// Receives every change: gains as positive amounts, spending as negative ones.
     /// </summary>
     public Action<float> OnResourceChanged = ShowResourceChange;
 
@@ -25,7 +25,7 @@ public class ResourceManager : Singlton<ResourceManager>
     public void RemoveResource(float point)
     {
         gainResources -= point;
-        OnResourceChanged(point);
+        OnResourceChanged(-point);
     }
 
     public float GetResource() { return gainResources; }
