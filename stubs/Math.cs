@@ -17,8 +17,6 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public static Vector2 one => new Vector2(1, 1);
-        public static Vector2 up => new Vector2(0, 1);
         public float magnitude => MathF.Sqrt(x * x + y * y);
         public Vector2 normalized => magnitude > 1e-5f ? this / magnitude : new Vector2();
 

@@ -8,7 +8,7 @@ namespace UnityEngine.EventSystems
 {
     public class PointerEventData
     {
-        public enum InputButton { Left, Right, Middle }
+        public enum InputButton { Left, Right }
 
         public InputButton button;
     }
@@ -122,11 +122,7 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.Serialization
 {
-    [AttributeUsage(AttributeTargets.Field)]
     public class FormerlySerializedAsAttribute : Attribute
     {
-        public FormerlySerializedAsAttribute(string oldName)
-        {
-        }
     }
 }
