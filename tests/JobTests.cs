@@ -62,8 +62,10 @@ public class JobTests : Play
     public void J06_MonsterWalksToThePlayerHitsAndDies()
     {
         scene.creator.CreateMonster(MonsterCreator.PositionType.Left);
+        var slime = scene.creator.GetComponentsInChildren<Monster>()[0].transform;
+        Assert.Equal(-8, slime.position.x);
         Do("wait 3");
-        Assert.True(scene.player.transform.position.x - 8 < scene.creator.GetComponentsInChildren<Monster>()[0].transform.position.x + 1);
+        Assert.True(slime.position.x > -6);
 
         Do("wait 7");
         Assert.Equal("90/100", scene.hpBar.mesh.text);
