@@ -77,13 +77,10 @@ namespace UnityEngine
                 }
                 Vector2 point = Camera.main.ScreenToWorldPoint(mousePosition);
                 var target = Engine.scene.Where(go => go.activeInHierarchy && go.GetComponent<IPointerClickHandler>() != null)
-                    .LastOrDefault(go => go.components.OfType<Collider2D>().Any(c => Contains(c.bounds, point)));
+                    .LastOrDefault(go => go.components.OfType<Collider2D>().Any(c => Physics2D.Overlap(c.bounds, point, new Vector2())));
                 target?.GetComponent<IPointerClickHandler>().OnPointerClick(new PointerEventData { button = button });
             }
         }
-
-        private static bool Contains(Bounds b, Vector2 point)
-            => Math.Abs(point.x - b.center.x) <= b.extents.x && Math.Abs(point.y - b.center.y) <= b.extents.y;
 
         internal static void Clear()
         {

@@ -129,7 +129,7 @@ namespace UnityEngine
             return count;
         }
 
-        private static bool Overlap(Bounds b, Vector2 center, Vector2 extents)
+        internal static bool Overlap(Bounds b, Vector2 center, Vector2 extents)
             => Math.Abs(b.center.x - center.x) < b.extents.x + extents.x && Math.Abs(b.center.y - center.y) < b.extents.y + extents.y;
 
         internal static IEnumerable<Collider2D> Colliders(int layerMask = ~0)
