@@ -11,6 +11,11 @@ public class WeaponBase : MonoBehaviour
         Singlton<WeaponManager>.Instance.OnAttackCommand += Fire;
     }
 
+    private void OnDestroy()
+    {
+        Singlton<WeaponManager>.Instance.OnAttackCommand -= Fire;
+    }
+
     protected virtual void Fire(Vector2 pos)
     {
         // Fuel is deducted with no check, so the total can go negative.
