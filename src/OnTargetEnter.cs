@@ -17,7 +17,7 @@ public class OnTargetEnter : MonoBehaviour
         var tf = boxCollider.transform;
         // Hits go into the shared Monster.results buffer; angle 0 keeps the box axis-aligned.
         if (Physics2D.OverlapBoxNonAlloc(tf.TransformPoint(boxCollider.offset),
-            Vector3.Scale(boxCollider.bounds.extents, tf.lossyScale), 0, Monster.results, targetLayer) > 0) {
+            boxCollider.bounds.size, 0, Monster.results, targetLayer) > 0) {
             var actions = GetComponentsInChildren<IAction>();
             
             foreach (var action in actions)
