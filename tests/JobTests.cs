@@ -32,6 +32,10 @@ public class JobTests : Play
         Assert.Equal(99, Fuel);
         Assert.Equal("99/500", scene.fuelBar.mesh.text);
         Assert.Equal(1, Count("Lass(Clone)"));
+
+        Object.Destroy(scene.lassGun);
+        Do("wait 0.1", "click");
+        Assert.Equal(99, Fuel);
     }
 
     [Fact]
@@ -76,7 +80,7 @@ public class JobTests : Play
     [Fact]
     public void J07_EnteringTheSpawnZoneSpawnsTheNamedGroupOnce()
     {
-        Do("axis 1", "wait 3", "axis 0", "wait 1");
+        Do("axis 1", "wait 2.7", "axis 0", "wait 1");
 
         Assert.Equal(1, Count("Wolf(Clone)"));
         Assert.Equal(1, Count("Slime(Clone)"));
