@@ -80,11 +80,14 @@ public class Monster : MonoBehaviour, IEnemy
             return;
         }
 
-        // Each overlapping player collider calls AttackPlayer again, so one frame can deal damage
-        // more than once. The slot is cleared so the shared buffer holds no stale entries.
+        // One touch attacks once, however many player colliders overlap. The slots are cleared so
+        // the shared buffer holds no stale entries.
         for (var i = 0; i < size; ++i)
         {
             results[i] = null;
+        }
+        if (size > 0)
+        {
             AttackPlayer();
         }
     }
