@@ -113,6 +113,7 @@ public class PlayerController : MonoBehaviour
 
     void SitUp()
     {
+        moving = false;
         GetComponent<Animator>().SetBool("SitDown", false);
         Player.Instance.canMove = true;
         ((TimelineAsset)pd.playableAsset).GetOutputTrack(1).muted = true;
@@ -125,8 +126,8 @@ public class PlayerController : MonoBehaviour
     }
 
     /// <summary>
-    /// Track 1 loops while moving. moving is cleared only by SitDown, so after standing up the loop
-    /// does not restart.
+    /// Track 1 loops while moving. SitDown and SitUp clear moving, so the loop restarts on the next
+    /// walk.
     /// </summary>
     private void StartMove()
     {
