@@ -36,13 +36,13 @@ public class Lass : MonoBehaviour
         // With r = 0 there is no arc phase; the projectile aims straight at the target at once.
         if (airTime > 0 && r != 0)
         {
-            MoveTowardDestinantion(deltaTime);
+            MoveTowardDestination(deltaTime);
         }
         else
         {
             RotateTowardDestination(deltaTime);
-            MoveTowardDestinantion(deltaTime);
-            if (Expload())
+            MoveTowardDestination(deltaTime);
+            if (Explode())
             {
                 Destroy(gameObject);
             }
@@ -50,7 +50,7 @@ public class Lass : MonoBehaviour
 
     }
 
-    public void Lunch(Vector2 pos)
+    public void Launch(Vector2 pos)
     {
         destination = pos;
     }
@@ -100,15 +100,15 @@ public class Lass : MonoBehaviour
         transform.Rotate((clockWise ? 1 : -1) * rotateAxis * rAngle * deltaTime);
     }
 
-    private void MoveTowardDestinantion(float deltaTime)
+    private void MoveTowardDestination(float deltaTime)
     {
         Vector2 addTV = localDirection * speed * deltaTime;
-        transform.transform.position = transform.transform.position + new Vector3(addTV.x, addTV.y);
+        transform.position = transform.position + new Vector3(addTV.x, addTV.y);
     }
 
 
     // 子弹爆炸
-    private bool Expload()
+    private bool Explode()
     {
         Vector2 hittingPosition = new Vector2(transform.position.x, transform.position.y);
 
@@ -133,7 +133,7 @@ public class Lass : MonoBehaviour
     /// </summary>
     private void OnTriggerEnter2D(Collider2D collider)
     {
-        Expload();
+        Explode();
         Destroy(gameObject);
     }
 }

@@ -12,7 +12,7 @@ public class LassGun : WeaponBase
         obj.transform.position = projectile.transform.position;
         obj.transform.rotation = projectile.transform.rotation;
         obj.SetActive(true);
-        obj.GetComponent<Lass>().Lunch(pos);
+        obj.GetComponent<Lass>().Launch(pos);
 
     }
 }

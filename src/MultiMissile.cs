@@ -16,7 +16,7 @@ public class MultiMissile : WeaponBase
             // The integer overload of Random.Range gives whole degrees from -30 to 29.
             obj.transform.rotation = Quaternion.AngleAxis(Random.Range(-30, 30), Vector3.forward) * projectile.transform.rotation;
             obj.SetActive(true);
-            obj.GetComponent<Lass>().Lunch(pos);
+            obj.GetComponent<Lass>().Launch(pos);
         }
 
     }
