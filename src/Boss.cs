@@ -123,7 +123,7 @@ public class Boss : MonoBehaviour, IEnemy
         return Physics2D.OverlapBox(center, size, 0f, playerMask);
     }
 
-    public void OnDamageTaken(float damageHp, float hitBack, Vector2 resourcepos)
+    public void OnDamageTaken(float damageHp, float hitBack, Vector2 hitPosition)
     {
         // Fractional damage rounds up, so 0.2 still removes 1 hp; hp is clamped at 0.
         int damage = Mathf.CeilToInt(damageHp);

@@ -22,11 +22,11 @@ public class EnemyMob : MonoBehaviour, IEnemy
     /// <summary>
     /// Only knocks back and never loses hp, so this enemy cannot be killed through this call.
     /// </summary>
-    public void OnDamageTaken(float damageHp, float hitBack, Vector2 resourcepos)
+    public void OnDamageTaken(float damageHp, float hitBack, Vector2 hitPosition)
     {
         // Pushes away from the hit source; if the source sits exactly on the enemy, normalized
         // gives zero and no force is applied.
-        Vector2 dir = new Vector2(transform.position.x, transform.position.y) - resourcepos;
+        Vector2 dir = new Vector2(transform.position.x, transform.position.y) - hitPosition;
         dir = dir.normalized;
         myrigidbody.AddForce(dir * hitBack, ForceMode2D.Impulse);
         Debug.Log("啊");

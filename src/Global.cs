@@ -8,9 +8,9 @@ public interface IAction
 public interface IEnemy
 {
     /// <summary>
-    /// Callers pass damage, knockback strength and a vector for the hit.
+    /// Callers pass damage, knockback strength and the position of the hit.
     /// </summary>
-    void OnDamageTaken(float damageHp, float hitBack, Vector2 resource);
+    void OnDamageTaken(float damageHp, float hitBack, Vector2 hitPosition);
 }
 
 public enum MonsterMoveType

@@ -107,7 +107,7 @@ public class Monster : MonoBehaviour, IEnemy
         }
         Destroy(gameObject);
     }
-    public void OnDamageTaken(float damageHp, float hitBack, Vector2 resourcepos)
+    public void OnDamageTaken(float damageHp, float hitBack, Vector2 hitPosition)
     {
         // Fractional damage rounds up, and hp is clamped at 0.
         int damage = Mathf.CeilToInt(damageHp);

@@ -33,7 +33,7 @@ public class PlayerController : MonoBehaviour
         // The bar assumes a maximum of 100 hp and a maximum of 500 resource below, whatever
         // Player.Hp starts at.
         Hp.SetHp((int)Player.Instance.Hp, 100);
-        Player.Instance.OnHpChanged += dfamage =>
+        Player.Instance.OnHpChanged += damage =>
         {
             Hp.SetHp((int)Player.Instance.Hp, 100);
             if (Player.Instance.Hp <= 0)
@@ -42,12 +42,12 @@ public class PlayerController : MonoBehaviour
             }
         };
         Mp.SetHp((int)Singlton<ResourceManager>.Instance.GetResource(), 500);
-        Singlton<ResourceManager>.Instance.OnResourceChanged += dfamage =>
+        Singlton<ResourceManager>.Instance.OnResourceChanged += amount =>
         {
             Mp.SetHp((int)Singlton<ResourceManager>.Instance.GetResource(), 500);
             // Only positive changes count toward unlocks, so spending resource never locks a
             // weapon again.
-            CheckUnlock(dfamage);
+            CheckUnlock(amount);
         };
     }
 
