@@ -2,18 +2,18 @@ using UnityEngine;
 using UnityEngine.Playables;
 using Xunit;
 
-/// <summary>One test a job of the game's list, played as a player would.</summary>
-public class JobTests : Play
+/// <summary>One test for each thing the game does, played as a player would.</summary>
+public class GameplayTests : Play
 {
     [Fact]
-    public void J01_StartShowsFullHpAndStartingFuel()
+    public void StartShowsFullHpAndStartingFuel()
     {
         Assert.Equal("100/100", scene.hpBar.mesh.text);
         Assert.Equal("100/500", scene.fuelBar.mesh.text);
     }
 
     [Fact]
-    public void J02_WalkMovesAtMoveSpeedAndLoopsTheWalkTrack()
+    public void WalkMovesAtMoveSpeedAndLoopsTheWalkTrack()
     {
         Do("axis 1", "wait 1");
 
@@ -25,7 +25,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J03_ClickAboveGroundSpendsFuelAndLaunchesALass()
+    public void ClickAboveGroundSpendsFuelAndLaunchesALass()
     {
         Do("mouse 5 5", "click");
 
@@ -39,7 +39,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J04_LassFliesStraightThenTurnsToItsTargetAndHitsIt()
+    public void LassFliesStraightThenTurnsToItsTargetAndHitsIt()
     {
         Do("mouse 30 3.5", "click", "wait 0.2");
         Assert.Contains("Lass(Clone) (0.00, ", Screen);
@@ -50,7 +50,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J05_GatheredFuelUnlocksTheMultiMissile()
+    public void GatheredFuelUnlocksTheMultiMissile()
     {
         LayPipeToOil();
         Do("wait 5.2");
@@ -63,7 +63,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J06_MonsterWalksToThePlayerHitsAndDies()
+    public void MonsterWalksToThePlayerHitsAndDies()
     {
         scene.creator.CreateMonster(MonsterCreator.PositionType.Left);
         var slime = scene.creator.GetComponentsInChildren<Monster>()[0].transform;
@@ -78,7 +78,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J07_EnteringTheSpawnZoneSpawnsTheNamedGroupOnce()
+    public void EnteringTheSpawnZoneSpawnsTheNamedGroupOnce()
     {
         Do("axis 1", "wait 2.7", "axis 0", "wait 1");
 
@@ -91,7 +91,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J08_RandomSpawnsComeFromTheGroupThatTheFuelSelects()
+    public void RandomSpawnsComeFromTheGroupThatTheFuelSelects()
     {
         ResourceManager.Instance.AddResource(100);
         scene.randomSpawns.enabled = true;
@@ -102,7 +102,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J09_EnemyMobIsPushedAwayFromTheHit()
+    public void EnemyMobIsPushedAwayFromTheHit()
     {
         Do("mouse -6 1", "click", "wait 3");
 
@@ -113,7 +113,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J10_BossHitsThePlayerInItsBox()
+    public void BossHitsThePlayerInItsBox()
     {
         scene.player.transform.position = new Vector3(26, 0.5f);
         Do("wait 3.4");
@@ -124,7 +124,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J11_DeathEndsThePlayersPlay()
+    public void DeathEndsThePlayersPlay()
     {
         scene.player.transform.position = new Vector3(26, 0.5f);
         Do("wait 15.6", "axis -1", "wait 1");
@@ -135,7 +135,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J12_SittingDownLaysAPipeChain()
+    public void SittingDownLaysAPipeChain()
     {
         Do("key S", "axis 1", "wait 0.2");
         Assert.Equal(0, scene.player.transform.position.x);
@@ -156,7 +156,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J13_PlacedChainOnADepositCollectsFuel()
+    public void PlacedChainOnADepositCollectsFuel()
     {
         LayPipeToOil();
         var fuel = Fuel;
@@ -168,7 +168,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J14_StandingUpDiscardsAllPipes()
+    public void StandingUpDiscardsAllPipes()
     {
         LayPipeToOil();
         Do("key W");
@@ -184,13 +184,13 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void J15_ClickCheckLogsItsNameAsAnError()
+    public void ClickCheckLogsItsNameAsAnError()
     {
         Assert.Contains("Error: ClickButton", Said("mouse -10 6", "click"));
     }
 
     [Fact]
-    public void J16_CableTuningStepsFieldsWithinTheirLimits()
+    public void CableTuningStepsFieldsWithinTheirLimits()
     {
         Assert.Contains("slack = 1", Said("tune slack 0.7 0 1"));
         Assert.Contains("segments = 9", Said("tune segments 0.1 0 20"));
